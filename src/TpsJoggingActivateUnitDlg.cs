@@ -166,11 +166,11 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 						item = new TpsJoggingMechUnitListItem( mechUnit.Name );
 						
 
-						if ( mechUnit.Type == MechanicalUnitType.TcpRobot )
+						if ( mechUnit.Type == MechanicalUnitType.Robot )
 						{
 							item.ImageIndex = 0;
 						}
-						else if ( mechUnit.Type == MechanicalUnitType.SingleAxis )
+						else if ( mechUnit.Type == MechanicalUnitType.Single )
 						{
 							item.ImageIndex = 1;
 						}
@@ -232,10 +232,10 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 
 					// With no match, activeItem.Tag is null here, so the MechUnit built from it
 					// can fail and the catch below reports it.
-					MechUnit mechUnitLocal = new MechUnit((MechUnitInfo)activeItem.Tag);
-					using ( mechUnitLocal )
+					MechUnit activeUnitLocal = new MechUnit((MechUnitInfo)activeItem.Tag);
+					using ( activeUnitLocal )
 					{
-						if (mechUnitLocal.Activated)
+						if (activeUnitLocal.Activated)
 							AdjustCmdBar(false);
 						else
 							AdjustCmdBar(true);
@@ -445,7 +445,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 				{
 					// Jogging mastership must be held to change activation; the finally always
 					// releases it once taken, even if the write throws.
-					_dclController.RequestMaster(MastershipResource.JOGGING);
+					_dclController.RequestMaster(MastershipResource.Jogging);
 					rwResourceTaken = true;
 
 					using ( MechUnit mechUnit = new MechUnit(this._currentMechUnit) )
@@ -486,7 +486,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 			{
 				if(rwResourceTaken)
 				{
-					_dclController.ReleaseMaster(MastershipResource.JOGGING);
+					_dclController.ReleaseMaster(MastershipResource.Jogging);
 				}
 			}
 		}

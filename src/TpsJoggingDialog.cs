@@ -34,7 +34,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 		/// Supplies all captions, messages and the icon.
 		/// </summary>
 		private TpsResourceManager _tpsRM = new TpsResourceManager();
-		private	Jogging	            _dclJogging	= null;
+		private	Dcl.Jogging	            _dclJogging	= null;
         private Controller          _dclController = null;
 		private ListView		    _listView = null;
 		private ColumnHeader		_col1 = null;
@@ -128,7 +128,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 		}
 
 		//==============================================================
-		protected void Init(Jogging dclJogging, Controller dclController, TpsJoggingDialogType dialogType, string columnTitle,string description, string caption)
+		protected void Init(Dcl.Jogging dclJogging, Controller dclController, TpsJoggingDialogType dialogType, string columnTitle,string description, string caption)
 		{
 		    try
 		    {
@@ -219,13 +219,13 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                             // mode the total payload is read, and only when the active mechanical
                             // unit is a robot. In every other case _currentValue keeps its
                             // previous text.
-                            if (this._dclJogging.ModalPayloadMode == ModalPayloadActive.ToolUnit)
+                            if (this._dclJogging.ModalPayloadMode == ModalPayloadActive.Active)
                             {
                                 this._currentValue = this._dclJogging.ActivePayLoad;
                             }
                             else
                             {
-                                if (this._dclJogging.ModalPayloadMode == ModalPayloadActive.SimpleMode)
+                                if (this._dclJogging.ModalPayloadMode == ModalPayloadActive.Locally)
                                 {
                                     if (this._dclJogging.ActiveMechUnit.Type == MechanicalUnitType.Robot)
                                     {
@@ -657,13 +657,13 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                             break;
                         case TpsJoggingDialogType.PayLoadDialog :
                             {
-                                if (_dclJogging.ModalPayloadMode == ModalPayloadActive.ToolUnit)
+                                if (_dclJogging.ModalPayloadMode == ModalPayloadActive.Active)
                                 {
                                     currentValue = _dclJogging.ActivePayLoad;
                                 }
                                 else
                                 {
-                                        if (_dclJogging.ModalPayloadMode == ModalPayloadActive.SimpleMode)
+                                        if (_dclJogging.ModalPayloadMode == ModalPayloadActive.Locally)
                                         {
                                             if (_dclJogging.ActiveMechUnit.Type == MechanicalUnitType.Robot)
                                             {
@@ -820,7 +820,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 							break;
 						case TpsJoggingDialogType.PayLoadDialog :
                             {
-                                if (_dclJogging.ModalPayloadMode == ModalPayloadActive.ToolUnit)
+                                if (_dclJogging.ModalPayloadMode == ModalPayloadActive.Active)
                                 {
                                     // The payload is assigned following the same mode rules used
                                     // when reading it. In any other mode nothing is assigned, yet
@@ -829,7 +829,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                                 }
                                 else
                                 {
-                                        if (_dclJogging.ModalPayloadMode == ModalPayloadActive.SimpleMode)
+                                        if (_dclJogging.ModalPayloadMode == ModalPayloadActive.Locally)
                                         {
                                             if (_dclJogging.ActiveMechUnit.Type == MechanicalUnitType.Robot)
                                             {
@@ -911,13 +911,13 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                         break;
                     case TpsJoggingDialogType.PayLoadDialog:
                         {
-                            if (_dclJogging.ModalPayloadMode == ModalPayloadActive.ToolUnit)
+                            if (_dclJogging.ModalPayloadMode == ModalPayloadActive.Active)
                             {
                                 currentValue = _dclJogging.ActivePayLoad;
                             }
                             else
                             {
-                                    if (_dclJogging.ModalPayloadMode == ModalPayloadActive.SimpleMode)
+                                    if (_dclJogging.ModalPayloadMode == ModalPayloadActive.Locally)
                                     {
                                         if (_dclJogging.ActiveMechUnit.Type == MechanicalUnitType.Robot)
                                         {

@@ -40,7 +40,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 		private Image _imgVerticalLocked;
 		private Image _imgRotationLocked; 
 
-		private Jogging _dclJogging;
+		private Dcl.Jogging _dclJogging;
 		/// <summary>
 		/// Index 0 is axis 1, 1 is axis 2 and 2 is axis 3. SetJoystickDirections overwrites these
 		/// entries with labels derived from the configuration.
@@ -57,7 +57,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 
 		#region Constructor
 
-		public TpsJoggingDirection( Jogging dclJogging )
+		public TpsJoggingDirection( Dcl.Jogging dclJogging )
 		{
 			try
 			{

@@ -17,14 +17,14 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         : GTPUMasterDialog_Input1
     {
         private TpsJoggingPropertyBrowser _jpBrowser;
-        private Jogging _dclJogging = null;
+        private Dcl.Jogging _dclJogging = null;
         /// <summary>
         /// Pending increment. It starts at the controller's active increment, changes on each item
         /// press, and is written back in ActionItem_Click.
         /// </summary>
         private IncrementalModeType _currentIncrement;
         private TpsResourceManager _tpsRM = new TpsResourceManager();
-        public TpsJoggingIncrDlg(Jogging dclJogging)
+        public TpsJoggingIncrDlg(Dcl.Jogging dclJogging)
         {
             try
             {

@@ -18,7 +18,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         : GTPUMasterDialog_Input1
     {
         private TpsJoggingPropertyBrowser _jpBrowser;
-        private Jogging _dclJogging = null;
+        private Dcl.Jogging _dclJogging = null;
         /// <summary>
         /// Pending lock. Its integer value is used as a sum of the XAxis, YAxis and ZAxis values,
         /// so for example X plus Z must equal XZAxis.
@@ -30,7 +30,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         /// </summary>
         private string _noneStr;
         private TpsResourceManager _tpsRM = new TpsResourceManager();
-        public TpsJoggingJoystickLockDlg(Jogging dclJogging, TpsJoystickDirectionLockType joystickLock)
+        public TpsJoggingJoystickLockDlg(Dcl.Jogging dclJogging, TpsJoystickDirectionLockType joystickLock)
         {
             try
             {

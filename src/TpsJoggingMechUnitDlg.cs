@@ -30,7 +30,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         private ColumnHeader     _col2;
         private ImageList        _imageList;
         
-        private Jogging                 _dclJogging;
+        private Dcl.Jogging                 _dclJogging;
         private Controller              _dclController;
         private MechUnitInfo            _currentMechUnit;
         
@@ -45,7 +45,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         /// </summary>
         private TpsJoggingMechUnitListItem[] _itemsAtStart;
 		
-        public TpsJoggingMechUnitDlg(Jogging dclJogging, Controller dclController)
+        public TpsJoggingMechUnitDlg(Dcl.Jogging dclJogging, Controller dclController)
             : base()
         {
             try
@@ -165,7 +165,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                         {
                             itemView.ImageIndex = 0;
                         }
-                        else if (mUnitInfo.Type == MechanicalUnitType.ExtAxis)
+                        else if (mUnitInfo.Type == MechanicalUnitType.Single)
                         {
                             itemView.ImageIndex = 1;
                         }

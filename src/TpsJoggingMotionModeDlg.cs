@@ -17,7 +17,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
     internal class TpsJoggingMotionModeDlg : GTPUMasterDialog_Input1
     {
         private TpsJoggingPropertyBrowser _jpBrowser;
-        private Jogging                   _dclJogging;
+        private Dcl.Jogging                   _dclJogging;
         private MotionModeType            _currentMotionMode;
         private MotionModeType            _originalMotionMode;
         private TpsResourceManager        _tpsRM = new TpsResourceManager();
@@ -27,7 +27,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         /// </summary>
         private bool _activeMechUnitNotCalibrated = true;
         
-        public TpsJoggingMotionModeDlg(Jogging dclJogging)
+        public TpsJoggingMotionModeDlg(Dcl.Jogging dclJogging)
             : base()
         {
             try 

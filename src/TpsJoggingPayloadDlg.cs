@@ -15,7 +15,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         /// <summary>
         /// Creates a new TpsJoggingPayloadDlg instance.
         /// </summary>
-        public TpsJoggingPayloadDlg(Jogging dclJogging, Controller dclController)
+        public TpsJoggingPayloadDlg(Dcl.Jogging dclJogging, Controller dclController)
         {
             try {
                 DRAVEVIO.Robotics.Tps.Resources.TpsResourceManager _tpsRM = new DRAVEVIO.Robotics.Tps.Resources.TpsResourceManager();
@@ -24,14 +24,14 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 
                 // Global_2 allows payload selection for any active unit, with its own instruction
                 // text.
-                if (_payloadMode == ModalPayloadActive.Global_2) 
+                if (_payloadMode == ModalPayloadActive.Active) 
                 {
                     string title1 = _tpsRM.GetString("VIEWJOG_TXT_PAYLHEAD1");
                     string title2 = "";
                     string instruction = _tpsRM.GetString("VIEWJOG_TXT_PROPPL");
                     Init(dclJogging, dclController, TpsJoggingDialog.TpsJoggingDialogType.PayLoadDialog, title1, title2, instruction);
                 }
-                else if (dclJogging.ActiveMechUnit.Type == MechanicalUnitType.Robot && _payloadMode == ModalPayloadActive.Local_1) 
+                else if (dclJogging.ActiveMechUnit.Type == MechanicalUnitType.Robot && _payloadMode == ModalPayloadActive.Locally) 
                 {
                     string title1 = _tpsRM.GetString("VIEWJOG_TXT_PAYLHEAD1");
                     string title2 = "";

@@ -316,9 +316,9 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 				MechUnitActivated = true;
 				_currentMotionMode = _dclJogging.ActiveMotionMode;
 				
-				if( _currentMotionMode == Dcl.Motion.MotionModeType.LINEAR || 
-					_currentMotionMode == Dcl.Motion.MotionModeType.REORIENT || 
-					_currentMotionMode == Dcl.Motion.MotionModeType.EAXIS )
+				if( _currentMotionMode == Dcl.Motion.MotionModeType.Linear || 
+					_currentMotionMode == Dcl.Motion.MotionModeType.Reorient || 
+					_currentMotionMode == Dcl.Motion.MotionModeType.Tool )
 				{
 					update = _dclJogging.GetPosition(out _rTarget, _positionFormat.CoordinateSystemProp);
 					// Cartesian and arm-angle reads never use the revolution-counter display, so
@@ -450,8 +450,8 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 					_btnPositionFormat.Visible = _showPositionFormatBtn;
 				}
 				bool useMetre = false;
-				if( _currentMotionMode == Dcl.Motion.MotionModeType.LINEAR || 
-					_currentMotionMode == Dcl.Motion.MotionModeType.REORIENT )
+				if( _currentMotionMode == Dcl.Motion.MotionModeType.Linear || 
+					_currentMotionMode == Dcl.Motion.MotionModeType.Reorient )
 				{
 					ShowPositionText = true;
 					Values[0] = FormatNumber(rTarget.Trans.X, "0.00");
@@ -503,7 +503,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 						AddColToMatrix(2, TpsJoggingStructures.CartesianUnits());
 					}
 				}
-				else if( _currentMotionMode == Dcl.Motion.MotionModeType.EAXIS ) // Arm angle "joint"
+				else if( _currentMotionMode == Dcl.Motion.MotionModeType.Tool ) // Arm angle "joint"
 				{
 					float eAxisVal = (float)rTarget.Extax.Eax_a;					
 					if(_positionFormat.AngleUnitProp == TpsJoggingPositionFormat.AngleUnit.Degrees)
@@ -842,7 +842,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 			finally
 			{
 				// Since Eaxis mode has a different setting. Reset it back here.
-				if(_currentMotionMode == DRAVEVIO.Robotics.Dcl.Motion.MotionModeType.EAXIS)
+				if(_currentMotionMode == DRAVEVIO.Robotics.Dcl.Motion.MotionModeType.Tool)
 				{
 					ColumnWidth[0]= 30;
 					Font12 = DRAVEVIO.Robotics.Tps.Windows.Forms.TpsFont.Font12b;

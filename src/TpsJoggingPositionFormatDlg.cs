@@ -3,12 +3,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using DRAVEVIO.Robotics.Tps.Resources;
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
-using DRAVEVIO.Robotics.GTPU.Windows.Forms;
 using DRAVEVIO.Robotics.Taf.Base;
 using DRAVEVIO.Robotics.Controllers;
-using DRAVEVIO.Robotics.Controllers.Discover;
-using DRAVEVIO.Robotics.Controllers.ConfigurationDomain;
-using DRAVEVIO.Robotics.Controllers.EventLogDomain;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Dcl;
 

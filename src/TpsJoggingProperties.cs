@@ -442,9 +442,9 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         // In the three joint motion modes the coordinate row is disabled. The else branch
         // re-enables only the state column, so the label keeps whatever enabled state was set
         // earlier.
-        if (_dclJogging.ActiveMotionMode == MotionModeType.Absj ||
-          _dclJogging.ActiveMotionMode == MotionModeType.Cirj ||
-            _dclJogging.ActiveMotionMode == MotionModeType.Singlej)
+        if (_dclJogging.ActiveMotionMode == MotionModeType.Axis123 ||
+          _dclJogging.ActiveMotionMode == MotionModeType.Axis456 ||
+            _dclJogging.ActiveMotionMode == MotionModeType.Axis4567)
         {
           _listViewState.Items[3].Enabled = false;
           _listViewLabel.Items[3].Enabled = false;
@@ -483,9 +483,9 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 
         // This checks the controller's current motion mode, not the argument, when deciding
         // whether the coordinate row is usable.
-        if (_dclJogging.ActiveMotionMode == MotionModeType.Absj ||
-          _dclJogging.ActiveMotionMode == MotionModeType.Cirj ||
-            _dclJogging.ActiveMotionMode == MotionModeType.Singlej)
+        if (_dclJogging.ActiveMotionMode == MotionModeType.Axis123 ||
+          _dclJogging.ActiveMotionMode == MotionModeType.Axis456 ||
+            _dclJogging.ActiveMotionMode == MotionModeType.Axis4567)
         {
           _listViewState.Items[3].Enabled = false;
           _listViewLabel.Items[3].Enabled = false;
@@ -739,19 +739,19 @@ namespace DRAVEVIO.Robotics.Tps.Controls
       {
         switch (increment)
         {
-          case IncrementalModeType.large:
+          case IncrementalModeType.Large:
             return _tpsRM.GetString("VIEWJOG_TXT_INCLARGE");
 
-          case IncrementalModeType.medium:
+          case IncrementalModeType.Medium:
             return _tpsRM.GetString("VIEWJOG_TXT_INCMEDIUM");
 
-          case IncrementalModeType.none:
+          case IncrementalModeType.None:
             return _tpsRM.GetString("VIEWJOG_TXT_INCNONE");
 
-          case IncrementalModeType.small:
+          case IncrementalModeType.Small:
             return _tpsRM.GetString("VIEWJOG_TXT_INCSMALL");
 
-          case IncrementalModeType.user:
+          case IncrementalModeType.User:
             return _tpsRM.GetString("VIEWJOG_TXT_INCUSER");
 
           // An unknown increment shows as none rather than blank.
@@ -877,15 +877,15 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         {
           case MotionModeType.Linear:
             return _tpsRM.GetString("QUICKSE_TXT_SELML");
-          case MotionModeType.Absj:
+          case MotionModeType.Axis123:
             return _tpsRM.GetString("QUICKSE_TXT_SELMA1");
-          case MotionModeType.Cirj:
+          case MotionModeType.Axis456:
             return _tpsRM.GetString("QUICKSE_TXT_SELMA2");
-          case MotionModeType.Singlej:
+          case MotionModeType.Axis4567:
             return _tpsRM.GetString("QUICKSE_TXT_SELMA3");
           case MotionModeType.Reorient:
             return _tpsRM.GetString("QUICKSE_TXT_SELMR");
-          case MotionModeType.ArmBase:
+          case MotionModeType.Tool:
             return _tpsRM.GetString("QUICKSE_TXT_SELMARM");
           default:
             // An unknown motion mode shows the same text as Absj.

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using DRAVEVIO.Robotics.Tps.Windows.Forms;
+using Button = System.Windows.Forms.Button;
 
 namespace DRAVEVIO.Robotics.Tps.Controls
 {

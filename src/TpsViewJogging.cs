@@ -6,18 +6,15 @@ namespace DRAVEVIO.Robotics.Tps.Controls
   using System.Security.Permissions;
   using System.Windows.Forms;
   using DRAVEVIO.Robotics.Controllers.MotionDomain;
-  using DRAVEVIO.Robotics.Controllers.IOSystemDomain;
   using DRAVEVIO.Robotics;
   using DRAVEVIO.Robotics.Controllers;
   using DRAVEVIO.Robotics.Dcl;
-  using DRAVEVIO.Robotics.Dcl.Sdh;
   using DRAVEVIO.Robotics.Dcl.Motion;
   using DRAVEVIO.Robotics.Tps;
   using DRAVEVIO.Robotics.Tps.Windows.Forms;
   using DRAVEVIO.Robotics.Tps.Resources;
   using DRAVEVIO.Robotics.Taf.Base;
   using DRAVEVIO.Robotics.WinCore.TPAppFwk.Base;
-  using DRAVEVIO.Robotics.WinCore.Dcl.IOSystem;
   using MenuItem = DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem;
 
   ///<summary>
@@ -39,7 +36,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 
     private TpsJoggingDirection _tpsJoggingDirection;
 
-    private Jogging _dclJogging;
+    private Dcl.Jogging _dclJogging;
 
     private Controller _dclController;
 
@@ -91,7 +88,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
       try
       {
         // Must be saved as a variable. If not the .net GC will finalize this object and crash the system.
-        _dclJogging = Jogging.CreateDclJogging();
+        _dclJogging = Dcl.Jogging.CreateDclJogging();
         // This reads the axis count only to touch ActiveMechUnit early. With no active unit it
         // throws here, and the catch below turns that case into _activeMechUnitExists = false
         // instead of failing the view.
@@ -225,14 +222,14 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         // null here, and the resulting exception is handled below.
         Dcl.JogErrorArgs args = e as DRAVEVIO.Robotics.Dcl.JogErrorArgs;
 
-        // request and switch to TripleAxis jogging
+        // request and switch to Axis123 jogging
         // to relax errors at the unsynchronized axis
         if (args.State == Dcl.JogErrorState.DeviationError)
         {
-          // The switch is made only from the two joint modes. Other modes keep their setting after
+          // The switch is made only from the two Cartesian modes, Linear and Reorient. Other modes keep their setting after
           // a deviation error.
-          if (     (_dclJogging.ActiveMotionMode == Dcl.Motion.MotionModeType.Joint1
-                 || _dclJogging.ActiveMotionMode == Dcl.Motion.MotionModeType.Joint4_Axes1_3))
+          if (     (_dclJogging.ActiveMotionMode == Dcl.Motion.MotionModeType.Linear
+                 || _dclJogging.ActiveMotionMode == Dcl.Motion.MotionModeType.Reorient))
           {
 
             // Mastership is taken only around the mode change, and the finally block releases it
@@ -241,7 +238,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
             _dclController.RequestMaster(MastershipResource.JogMenu);
             requestedMaster = true;
 
-            _dclJogging.ActiveMotionMode = DRAVEVIO.Robotics.Dcl.Motion.MotionModeType.TripleAxis;
+            _dclJogging.ActiveMotionMode = DRAVEVIO.Robotics.Dcl.Motion.MotionModeType.Axis123;
 
           }
         }
@@ -917,22 +914,22 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 
     private void _dclmessage(Object sender, DRAVEVIO.Robotics.Tps.Windows.Forms.MessageBoxEventArgs e)
     {
-      // On OK from either joint mode, the list is first set to TripleAxis and then the unit is
+      // On OK from Linear or Reorient, the list is first set to Axis123 and then the unit is
       // switched to it. On any other answer the list is reset to the current mode.
       if (e.DialogResult == DialogResult.OK)
       {
-        if (  (_dclJogging.ActiveMotionMode == DRAVEVIO.Robotics.Dcl.Motion.MotionModeType.Joint1
-            || _dclJogging.ActiveMotionMode == DRAVEVIO.Robotics.Dcl.Motion.MotionModeType.Joint4_Axes1_3)
+        if (  (_dclJogging.ActiveMotionMode == DRAVEVIO.Robotics.Dcl.Motion.MotionModeType.Linear
+            || _dclJogging.ActiveMotionMode == DRAVEVIO.Robotics.Dcl.Motion.MotionModeType.Reorient)
             )
         {
 
-        _tpsJoggingProperties.UpdateMotionModeListViewItem(DRAVEVIO.Robotics.Dcl.Motion.MotionModeType.TripleAxis);
+        _tpsJoggingProperties.UpdateMotionModeListViewItem(DRAVEVIO.Robotics.Dcl.Motion.MotionModeType.Axis123);
 
           // The motion mode dialog exists only for the duration of the switch and is disposed at
           // once. The field keeps the disposed reference.
           using (_tpsJoggingMotionModeDlg = new TpsJoggingMotionModeDlg(_dclJogging))
           {
-            _dclJogging.ActiveMotionMode = Dcl.Motion.MotionModeType.TripleAxis;
+            _dclJogging.ActiveMotionMode = Dcl.Motion.MotionModeType.Axis123;
           }
         }
       }
