@@ -1,0 +1,35 @@
+// Stand-in for the host's "change value" dialog (DRAVEVIO.Robotics.Tps.Windows.Forms): edits a data instance's value text in the simulated controller.
+using DRAVEVIO.Robotics.Dcl.Rapid;
+using DRAVEVIO.Robotics.Dcl.Simulation;
+
+namespace DRAVEVIO.Robotics.Tps.Windows.Forms
+{
+    /// <summary>
+    /// Shows the value text; OK writes it back.
+    /// </summary>
+    public class TpsCtrlRapidDataEditValue : TpsCtrlRapidDataDialog
+    {
+        private RapidDataInfo _info;
+
+        public TpsCtrlRapidDataEditValue()
+        {
+            Text = "Change value";
+            AddValueField("Value:", 8);
+            LabelAction.Text = "Edit the value, then tap OK.";
+        }
+
+        public void Init(RapidDataInfo info)
+        {
+            _info = info;
+            ShowData(info, RapidData.ValueType.Value);
+        }
+
+        protected override void Apply()
+        {
+            using (RapidData data = new RapidData(_info))
+            {
+                SimController.Current.WriteData(data, ValueText, RapidData.ValueType.Value);
+            }
+        }
+    }
+}
