@@ -1,0 +1,37 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using DRAVEVIO.Robotics.Tps.Controls;
+using DRAVEVIO.Robotics.WinCore.TPAppFwk.Base;
+
+namespace DRAVEVIO.Robotics.Tps.Example
+{
+    /// <summary>
+    /// Does the app framework's part for the Jogging view: installs it on a site, shows it in a
+    /// window and activates it; when the window closes, deactivates, uninstalls and disposes it.
+    /// </summary>
+    internal static class Program
+    {
+        [STAThread]
+        private static void Main()
+        {
+            Application.EnableVisualStyles();
+            TafSite site = new TafSite();
+            TpsViewJogging view = new TpsViewJogging();
+            view.Install(site, null);
+
+            Form window = new Form();
+            window.Text = "Jogging";
+            window.ClientSize = new Size(640, 390);
+            window.Controls.Add(view);
+            window.Shown += delegate { view.Activate(); };
+            window.FormClosed += delegate
+            {
+                view.Deactivate();
+                view.Uninstall();
+                view.Dispose();
+            };
+            Application.Run(window);
+        }
+    }
+}
