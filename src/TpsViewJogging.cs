@@ -1243,13 +1243,13 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         // The status comes back as plain text. Only the three exact "-state N" strings count as
         // known states. Any other text is treated as an error message and returned to the caller,
         // who shows it in a message box.
-        if (state == "-state 1") // DeActivated
-        {
-          _cmdBarLeadThroughActivate.Text = _deActiveLeadThroughText;
-        }
-        else if (state == "-state 2") // Activated
+        if (state == "-state 1") // Deactivated: the item offers activation
         {
           _cmdBarLeadThroughActivate.Text = _activeLeadThroughText;
+        }
+        else if (state == "-state 2") // Activated: the item offers deactivation
+        {
+          _cmdBarLeadThroughActivate.Text = _deActiveLeadThroughText;
         }
         else if (state == "-state 0") // Not Supported
         {

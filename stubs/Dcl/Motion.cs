@@ -283,7 +283,7 @@ namespace DRAVEVIO.Robotics.Dcl.Motion
             }
         }
 
-        /// <summary>"-state 0" (not supported), "-state 1" (active), "-state 2" (inactive), or an error text.</summary>
+        /// <summary>"-state 0" (not supported), "-state 1" (deactivated), "-state 2" (activated), or an error text.</summary>
         public string LeadThroughStatus(string unitName)
         {
             return _sim.LeadThroughStatus(unitName);

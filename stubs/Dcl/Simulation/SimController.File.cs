@@ -232,7 +232,7 @@ namespace DRAVEVIO.Robotics.Dcl.Simulation
             }
             if (unit.LeadThroughCapable && unit.LeadThroughState == 0)
             {
-                unit.LeadThroughState = 2;
+                unit.LeadThroughState = 1;
             }
         }
 

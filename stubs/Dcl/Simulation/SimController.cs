@@ -362,7 +362,7 @@ namespace DRAVEVIO.Robotics.Dcl.Simulation
                 }
                 else
                 {
-                    unit.LeadThroughState = active ? 1 : 2;
+                    unit.LeadThroughState = active ? 2 : 1;
                     return true;
                 }
                 return false;

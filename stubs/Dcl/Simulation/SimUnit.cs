@@ -25,7 +25,7 @@ namespace DRAVEVIO.Robotics.Dcl.Simulation
         public bool DeactivationForbidden;
         public string Task = string.Empty;
         public bool LeadThroughCapable;
-        /// <summary>0 = not supported, 1 = active, 2 = inactive.</summary>
+        /// <summary>0 = not supported, 1 = deactivated, 2 = activated.</summary>
         public int LeadThroughState;
         public JointState PositionFormat = JointState.DEGREES;
 
