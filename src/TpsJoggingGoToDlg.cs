@@ -377,6 +377,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 					}
 				}
 				_listView.Sort();
+				_goToBtn.Enabled = _listView.SelectedIndex > -1;
 				_listView.ResumeLayout();
 				_listView.Invalidate();
 			}
