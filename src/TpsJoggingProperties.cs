@@ -191,6 +191,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         _tpsJoggingJoystickLockDlg = null;
         if (_tpsJoggingIncrDlg != null) _tpsJoggingIncrDlg.Dispose();
         _tpsJoggingIncrDlg = null;
+        _tpsCtrlJogging.SetTpsJoggingPosition(true);
       }
       catch (System.Exception exc)
       {
