@@ -844,7 +844,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 				// Since Eaxis mode has a different setting. Reset it back here.
 				if(_currentMotionMode == DRAVEVIO.Robotics.Dcl.Motion.MotionModeType.Tool)
 				{
-					ColumnWidth[0]= 30;
+					ColumnWidth[0]= 40;
 					Font12 = DRAVEVIO.Robotics.Tps.Windows.Forms.TpsFont.Font12b;
 				}
 			}
