@@ -172,8 +172,8 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         {			
 		    try
 		    {
-			    // The jogging object supplies the active unit. Its status later picks between the
-			    // two not-calibrated messages.
+			    // The jogging object supplies the active unit. The status of the unit active when
+			    // the panel is drawn picks between the two not-calibrated messages.
 			    _dclJogging = DRAVEVIO.Robotics.Dcl.Jogging.CreateDclJogging();
 				DRAVEVIO.Robotics.Dcl.Motion.MechUnitInfo mechUnit = _dclJogging.ActiveMechUnit;
 				_mechUnit = new DRAVEVIO.Robotics.Dcl.Motion.MechUnit( mechUnit );
@@ -339,7 +339,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 					{
 						string s;
 						// "The Update revolution counter must be performed on this mechunit" 
-						if(_mechUnit.Status == DRAVEVIO.Robotics.Dcl.Motion.MechUnitStatus.UpdateRevolutionCounterMissing )
+						if(DRAVEVIO.Robotics.Dcl.Motion.MechUnit.GetMechUnitStatus(_dclJogging.ActiveMechUnit) == DRAVEVIO.Robotics.Dcl.Motion.MechUnitStatus.UpdateRevolutionCounterMissing )
 						{
                     		s = _tpsRM.GetString("VIEWJOG_TXT_NOTREVCOUNTUPDATED");
 						}
