@@ -7,7 +7,8 @@ using DRAVEVIO.Robotics.Dcl.Simulation;
 namespace DRAVEVIO.Robotics.Dcl
 {
     /// <summary>
-    /// The joystick's current axis mapping and its direction locks (X = horizontal, Y = vertical, Z = rotation).
+    /// The joystick's current axis mapping and its direction locks. The locks name the joystick's own
+    /// directions: X = horizontal, Y = vertical, Z = rotation.
     /// </summary>
     public static class JoyStick
     {
@@ -83,7 +84,8 @@ namespace DRAVEVIO.Robotics.Dcl
 
         /// <summary>
         /// The directions for the active unit's motion mode: [0] horizontal, [1] vertical, [2] rotation
-        /// (and [3] axis 7 in the Axis4567 mode).
+        /// (and [3] axis 7 in the Axis4567 mode). As on a real joystick, horizontal moves Y (or axis 1, 4),
+        /// vertical X (axis 2, 5) and rotation Z (axis 3, 6); entry i is locked by lock i.
         /// </summary>
         public static AxesConfiguration[] GetConfiguration()
         {
@@ -102,7 +104,7 @@ namespace DRAVEVIO.Robotics.Dcl
             {
                 case MotionModeType.Linear:
                 case MotionModeType.Reorient:
-                    labels = new AxesLabel[] { AxesLabel.DirectionX, AxesLabel.DirectionY, AxesLabel.DirectionZ };
+                    labels = new AxesLabel[] { AxesLabel.DirectionY, AxesLabel.DirectionX, AxesLabel.DirectionZ };
                     break;
                 case MotionModeType.Axis123:
                     labels = new AxesLabel[] { AxesLabel.Axis1, AxesLabel.Axis2, AxesLabel.Axis3 };
