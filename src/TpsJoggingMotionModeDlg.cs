@@ -239,7 +239,8 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         {
             try 
             {
-                // Every other item is re-enabled and released, and the pressed one stays disabled.
+                // Every other item is released and re-enabled (on an uncalibrated unit, not
+                // Linear, Reorient or Tool), and the pressed one stays disabled.
                 UnPressAllButtons(sender);
                 LabelItem.Text = ((TpsJoggingPropertyBrowserItem)sender).ItemText; 
                 // The Tag holds the MotionModeType set when the item was built.
@@ -282,7 +283,8 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         }
         
         /// <summary>
-        /// Sets all items to be unselected and enabled, except the passed sender_ButtonObj
+        /// Sets all items to be unselected and enabled, except the passed sender_ButtonObj and, on an
+        /// uncalibrated unit, the modes that need calibration
         /// </summary>
         private void UnPressAllButtons(object sender)
             
@@ -297,8 +299,8 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                     // without touching another mode. 
                     if(!item.Equals(sender))
                     {
-                        // Re-enabling every other item also re-enables the calibrated-only modes.
-                        item.Enabled = true;
+                        // Every other item is re-enabled, except the calibrated-only modes.
+                        item.Enabled = !NeedsCalibration(item);
                         item.Selected = false;
                         item.Pressed = false;
                     }
@@ -405,6 +407,15 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         }
         
         /// <summary>
+        /// True for Linear, Reorient and Tool while the active unit is not calibrated.
+        /// </summary>
+        private bool NeedsCalibration(TpsJoggingPropertyBrowserItem item)
+        {
+            MotionModeType mode = (MotionModeType)item.Tag;
+            return _activeMechUnitNotCalibrated && (mode == MotionModeType.Linear || mode == MotionModeType.Reorient || mode == MotionModeType.Tool);
+        }
+
+        /// <summary>
         /// Selects and greys out the button that corresponds to the new motion mode after a linked action. 
         /// </summary>
         internal void SelectCurrentModeButton(MotionModeType NewMode)
@@ -422,13 +433,13 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                         item.Selected = true;
                         item.Pressed = true;
                         // The new current mode is disabled so it cannot be pressed again. All
-                        // other items are enabled.
+                        // other items are enabled, except the calibrated-only modes.
                         item.Enabled = false;
                         LabelItem.Text = item.ItemText;
                     }
                     else 
                     {
-                        item.Enabled = true;
+                        item.Enabled = !NeedsCalibration(item);
                     }
                 }
             }
