@@ -493,6 +493,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         else
         {
           _listViewState.Items[3].Enabled = true;
+          _listViewLabel.Items[3].Enabled = true;
         }
 
 
