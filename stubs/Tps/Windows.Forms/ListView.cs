@@ -462,7 +462,16 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         public string Text
         {
             get { return _inner.Text; }
-            set { _inner.Text = value; }
+            set
+            {
+                _inner.Text = value;
+                if (Owner != null)
+                {
+                    // Mono's list measures its item width again only when an update ends.
+                    Owner.InnerList.BeginUpdate();
+                    Owner.InnerList.EndUpdate();
+                }
+            }
         }
 
         public bool Enabled
