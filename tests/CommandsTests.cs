@@ -70,7 +70,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls.Tests
         }
 
         [Theory]
-        [InlineData("ROB_1", "The active mechanical unit is not calibrated. Linear and reorient jogging are not possible. Change to axis 1-3 jogging?")]
+        [InlineData("ROB_1", "The mechanical unit is not calibrated. Calibrate it before using this function.")]
         [InlineData("STN1", "Align is only allowed for a robot.")]
         public void AlignAnswersAnUncalibratedRobotOrAUnitThatIsNoRobotWithItsMessage(string unit, string message)
         {
