@@ -3,6 +3,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using DRAVEVIO.Robotics.Dcl.Rapid;
+using DRAVEVIO.Robotics.Dcl.Simulation;
 
 namespace DRAVEVIO.Robotics.Tps.Windows.Forms
 {
@@ -15,6 +16,8 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
     {
         private TextBox _valueBox;
         private int _nextTop = 8;
+        private RapidDataInfo _shownInfo;
+        private RapidData.ValueType _shownType;
 
         protected TpsCtrlRapidDataDialog()
         {
@@ -63,12 +66,23 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
         /// <summary>Shows the data's name in the header and its declaration or value text in the value field.</summary>
         protected void ShowData(RapidDataInfo info, RapidData.ValueType shown)
         {
+            _shownInfo = info;
+            _shownType = shown;
             LabelDescription.Text = info.ModuleUrl;
             LabelItemType.Text = info.DataType;
             LabelItem.Text = info.Name;
             using (RapidData data = new RapidData(info))
             {
                 ValueText = data.Read(shown);
+            }
+        }
+
+        /// <summary>Writes the value field back to the data shown by <see cref="ShowData"/>, as declaration or value text.</summary>
+        protected void WriteShownData()
+        {
+            using (RapidData data = new RapidData(_shownInfo))
+            {
+                SimController.Current.WriteData(data, ValueText, _shownType);
             }
         }
 

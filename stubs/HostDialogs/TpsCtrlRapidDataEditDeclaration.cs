@@ -1,6 +1,5 @@
 // Stand-in for the host's "change declaration" dialog (DRAVEVIO.Robotics.Tps.Windows.Forms): edits a data instance's declaration text in the simulated controller.
 using DRAVEVIO.Robotics.Dcl.Rapid;
-using DRAVEVIO.Robotics.Dcl.Simulation;
 
 namespace DRAVEVIO.Robotics.Tps.Windows.Forms
 {
@@ -10,8 +9,6 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
     /// </summary>
     public class TpsCtrlRapidDataEditDeclaration : TpsCtrlRapidDataDialog
     {
-        private RapidDataInfo _info;
-
         public TpsCtrlRapidDataEditDeclaration()
         {
             Text = "Change declaration";
@@ -21,16 +18,12 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
 
         public void Init(RapidDataInfo info)
         {
-            _info = info;
             ShowData(info, RapidData.ValueType.Declaration);
         }
 
         protected override void Apply()
         {
-            using (RapidData data = new RapidData(_info))
-            {
-                SimController.Current.WriteData(data, ValueText, RapidData.ValueType.Declaration);
-            }
+            WriteShownData();
         }
     }
 }

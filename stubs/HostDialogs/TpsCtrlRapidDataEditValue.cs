@@ -1,6 +1,5 @@
 // Stand-in for the host's "change value" dialog (DRAVEVIO.Robotics.Tps.Windows.Forms): edits a data instance's value text in the simulated controller.
 using DRAVEVIO.Robotics.Dcl.Rapid;
-using DRAVEVIO.Robotics.Dcl.Simulation;
 
 namespace DRAVEVIO.Robotics.Tps.Windows.Forms
 {
@@ -9,8 +8,6 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
     /// </summary>
     public class TpsCtrlRapidDataEditValue : TpsCtrlRapidDataDialog
     {
-        private RapidDataInfo _info;
-
         public TpsCtrlRapidDataEditValue()
         {
             Text = "Change value";
@@ -20,16 +17,12 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
 
         public void Init(RapidDataInfo info)
         {
-            _info = info;
             ShowData(info, RapidData.ValueType.Value);
         }
 
         protected override void Apply()
         {
-            using (RapidData data = new RapidData(_info))
-            {
-                SimController.Current.WriteData(data, ValueText, RapidData.ValueType.Value);
-            }
+            WriteShownData();
         }
     }
 }
