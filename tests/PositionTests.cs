@@ -5,6 +5,7 @@ using System.Drawing.Imaging;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using DRAVEVIO.Robotics.Controllers.MotionDomain;
 using DRAVEVIO.Robotics.Controllers.RapidDomain;
 using DRAVEVIO.Robotics.Dcl.Motion;
 using DRAVEVIO.Robotics.Dcl.Simulation;
@@ -33,6 +34,19 @@ namespace DRAVEVIO.Robotics.Tps.Controls.Tests
                 host.Sim.SetActiveUnit("STN1");
                 WaitFor(() => Row(panel, 0) == "1: 12.50 deg");
                 Assert.All(Rows(panel).Skip(1), row => Assert.Equal(string.Empty, row));
+
+                // A seven-axis unit shown before the six-axis one in Axis 1 - 3 leaves no seventh row.
+                lock (host.Sim.SyncRoot)
+                {
+                    host.Sim.Units.Add(new SimUnit { Name = "ROB_2", Type = MechanicalUnitType.Robot, NoOfAxes = 7, Task = "T_ROB1",
+                        AxisStatus = Enumerable.Repeat(MechUnitStatus.Calibrated, 7).ToArray(), MotionMode = MotionModeType.Axis123 });
+                    host.Sim.FindUnit("ROB_1").MotionMode = MotionModeType.Axis123;
+                }
+                host.Sim.SetActiveUnit("ROB_2");
+                WaitFor(() => Row(panel, 6) == "7: 0.00 deg");
+                host.Sim.SetActiveUnit("ROB_1");
+                WaitFor(() => Row(panel, 4) == "5: 30.00 deg");
+                Assert.Equal(string.Empty, Row(panel, 6));
             }
         }
 

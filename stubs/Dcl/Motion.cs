@@ -237,12 +237,18 @@ namespace DRAVEVIO.Robotics.Dcl.Motion
             {
                 SimUnit unit = Unit;
                 JointState state = unit.PositionFormat == JointState.DEGREES ? JointState.DEGREES : JointState.MILLIMETERS;
-                for (int i = 0; i < values.Length && i < unit.NoOfAxes && i < unit.Joints.Length; i++)
+                // Every slot is written: past the unit's axes 0 and the state of a fresh slot,
+                // so nothing of a unit read earlier stays in the caller's arrays.
+                for (int i = 0; i < values.Length || i < states.Length; i++)
                 {
-                    values[i] = unit.Joints[i];
+                    bool own = i < unit.NoOfAxes && i < unit.Joints.Length;
+                    if (i < values.Length)
+                    {
+                        values[i] = own ? unit.Joints[i] : 0f;
+                    }
                     if (i < states.Length)
                     {
-                        states[i] = state;
+                        states[i] = own ? state : default(JointState);
                     }
                 }
                 switch (unit.Calibration)
