@@ -1648,7 +1648,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                 if (((TpsCtrlRapidDataWrite)sender).DialogResult == System.Windows.Forms.DialogResult.OK)
                 {
                     // After a successful write the list is reloaded from the controller, and the
-                    // new copy is then selected by name.
+                    // new copy is then selected by name and becomes the current choice.
                     this.UpdateList(true);
                     if (this.newRapidData != null)
                     {
@@ -1658,6 +1658,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                             if (lvItem.Text == this.newRapidData.Name)
                             {
                                 this._listView.SelectedIndex = lvItem.Index;
+                                this.ListView_Click(null, null);
                                 break;
                             }
                         }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DRAVEVIO.Robotics.Dcl.Simulation;
 using DRAVEVIO.Robotics.Tps.Calibration;
@@ -51,6 +52,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls.Tests
                 pad.ActionItem.PerformClick();
                 Assert.Equal(Value, host.Sim.FindData(Module + "gripper2").Value);
                 Assert.Equal("gripper2", list.SelectedItem.Text);
+                Assert.Equal("gripper2", ((Label)typeof(GTPUMasterDialog_Input1).GetProperty("LabelItem", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dlg)).Text);
 
                 Command(dlg, "Delete");
                 JogHost.Boxes.Single().Answer(DialogResult.Yes);
@@ -66,10 +68,14 @@ namespace DRAVEVIO.Robotics.Tps.Controls.Tests
             }
         }
 
-        /// <summary>Copy refuses a name that is no RAPID name or already exists; the pad stays open.</summary>
+        /// <summary>
+        /// Copy refuses a name that is no RAPID name or already exists; the pad stays open. An empty name passes the
+        /// pad and the controller refuses to write it.
+        /// </summary>
         [Theory]
         [InlineData("2abc", "The name is not a valid RAPID name.")]
         [InlineData("wobj1", "The name wobj1 is already in use.")]
+        [InlineData("", "\"\" is not a valid RAPID name.")]
         public void CopyRefusesAnInvalidOrExistingName(string name, string message)
         {
             using (JogHost host = new JogHost())
@@ -83,7 +89,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls.Tests
                 pad.ActionItem.PerformClick();
 
                 Assert.Equal(message, JogHost.Boxes.Single().Text);
-                Assert.Same(pad, JogHost.Find<AlphaPad>(dlg));
+                Assert.Equal(name.Length > 0, JogHost.Find<AlphaPad>(dlg) == pad);
                 Assert.Equal(count, host.Sim.Data.Count);
             }
         }

@@ -1,6 +1,5 @@
 // Stand-in for the host's "new RAPID data" dialog (DRAVEVIO.Robotics.Tps.Windows.Forms): declares new data in the simulated controller.
 using System;
-using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DRAVEVIO.Robotics.Dcl.Simulation;
 
@@ -51,12 +50,7 @@ namespace DRAVEVIO.Robotics.Tps.Windows.Forms
 
         protected override void Apply()
         {
-            string name = NameText.Trim();
-            if (!Regex.IsMatch(name, @"^[A-Za-z]\w*$"))
-            {
-                throw new ArgumentException("\"" + name + "\" is not a valid name.");
-            }
-            SimController.Current.DeclareData(_dataType, _module, name, ValueText.Trim());
+            SimController.Current.DeclareData(_dataType, _module, NameText.Trim(), ValueText.Trim());
         }
     }
 }

@@ -86,14 +86,14 @@ namespace DRAVEVIO.Robotics.Dcl.Simulation
         }
 
         /// <summary>
-        /// Declares "PERS type name := value;" (global) in the module at <paramref name="moduleUrl"/>. An empty name gets
-        /// <see cref="ProposeName"/>, an empty value <see cref="RapidValue.DefaultValue"/>.
+        /// Declares "PERS type name := value;" (global) in the module at <paramref name="moduleUrl"/>. An empty value
+        /// gets <see cref="RapidValue.DefaultValue"/>; a name that is not a RAPID name is refused.
         /// </summary>
         public SimData DeclareData(string type, string moduleUrl, string name, string value)
         {
             SimData data = new SimData();
             data.Type = type;
-            data.Name = string.IsNullOrEmpty(name) ? ProposeName(type, moduleUrl) : name;
+            data.Name = name;
             data.Value = string.IsNullOrEmpty(value) ? RapidValue.DefaultValue(type) : value;
             AddData(data, moduleUrl);
             return data;
@@ -275,6 +275,10 @@ namespace DRAVEVIO.Robotics.Dcl.Simulation
             if (path == null || path.Length != 2)
             {
                 throw new GeneralException("Not a module URL: " + moduleUrl, GeneralException.Failed);
+            }
+            if (!Regex.IsMatch(data.Name ?? string.Empty, @"^[A-Za-z]\w*$"))
+            {
+                throw new GeneralException("\"" + data.Name + "\" is not a valid RAPID name.", GeneralException.Failed);
             }
             CheckValue(data.Value);
             lock (SyncRoot)
