@@ -315,8 +315,8 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         }
         else
         {
-          // Any mode other than Auto or full speed re-enables align, go-to and activate, even for
-          // a unit that is not a robot.
+          // Any mode other than Auto or full speed re-enables activate, and align and go-to for
+          // a robot.
           Invoke(new System.EventHandler(this.InNormal), new object[] { null, null });
         }
 
@@ -543,8 +543,9 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         // This expects the properties panel to exist. Without an active unit, the exception from
         // this call is passed to the error helpers.
         _tpsJoggingProperties.InNormal();
-        _cmdBarItemAlign.Enabled = true;
-        _cmdBarItemGoTo.Enabled = true;
+        // Align and GoTo only for a robot, as _ActiveMechUnitChanged sets them
+        _cmdBarItemAlign.Enabled = _dclJogging.ActiveMechUnit.Type == MechanicalUnitType.Robot;
+        _cmdBarItemGoTo.Enabled = _cmdBarItemAlign.Enabled;
         _cmdBarItemActivate.Enabled = true;
       }
       catch (DRAVEVIO.Robotics.GeneralException eX)

@@ -107,6 +107,12 @@ namespace DRAVEVIO.Robotics.Tps.Controls.Tests
                 Assert.All(host.View.Menu.MenuItems, item => Assert.True(item.Enabled));
                 Assert.NotNull(host.TapRow<GTPUMasterDialog>(ToolRow));
                 Assert.Empty(JogHost.Boxes);
+
+                // Back in manual, Align and Go To stay disabled for a unit that is no robot.
+                host.Sim.SetActiveUnit("STN1");
+                host.Sim.SetOperatingMode(Controller.OperatingModeType.Auto);
+                host.Sim.SetOperatingMode(Controller.OperatingModeType.ManualReducedSpeed);
+                Assert.Equal(new[] { false, false, true }, host.View.Menu.MenuItems.Cast<Windows.Forms.MenuItem>().Select(item => item.Enabled));
             }
         }
 
