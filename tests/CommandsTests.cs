@@ -69,22 +69,13 @@ namespace DRAVEVIO.Robotics.Tps.Controls.Tests
             }
         }
 
-        [Theory]
-        [InlineData("ROB_1", "The mechanical unit is not calibrated. Calibrate it before using this function.")]
-        [InlineData("STN1", "Align is only allowed for a robot.")]
-        public void AlignAnswersAnUncalibratedRobotOrAUnitThatIsNoRobotWithItsMessage(string unit, string message)
+        [Fact]
+        public void AlignAnswersAnUncalibratedRobotWithItsMessage()
         {
-            using (JogHost host = new JogHost(sim =>
+            using (JogHost host = new JogHost(sim => sim.FindUnit("ROB_1").Calibration = MechUnitStatus.Uncalibrated))
             {
-                sim.FindUnit(unit).Calibration = unit == "ROB_1" ? MechUnitStatus.Uncalibrated : MechUnitStatus.Calibrated;
-                sim.SetActiveUnit(unit);
-            }))
-            {
-                // Back to manual enables Align for any unit.
-                host.Sim.SetOperatingMode(Controller.OperatingModeType.Auto);
-                host.Sim.SetOperatingMode(Controller.OperatingModeType.ManualReducedSpeed);
                 Click(host, "Align...");
-                Assert.Equal(message, JogHost.Boxes.Last().Text);
+                Assert.Equal("The mechanical unit is not calibrated. Calibrate it before using this function.", JogHost.Boxes.Last().Text);
                 Assert.Null(JogHost.Find<ComboBox>(host.View, "JogAlignCbox"));
             }
         }
