@@ -12,11 +12,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
     internal enum JoggingPropertiesUpDateReason
     {
         ActivationStatus,//激活不激活
-        /// <summary>
-        /// ActivationStatus also defaults to 0, so it equals Tool; the two compare equal and cannot
-        /// both be case labels in one switch. Later members count on from Tool.
-        /// </summary>
-        Tool = 0,//工具坐标系
+        Tool,//工具坐标系
         WorkObject,//工件坐标系
         CoordinatingSystem,//协调坐标系
         MotionMode,//运动方式

@@ -554,6 +554,13 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 		{
 			try
 			{
+				// Controller events arrive off the UI thread, so the work is marshalled to the UI
+				// thread before the list is touched.
+				if (InvokeRequired)
+				{
+					Invoke(new EventHandler(_dclJogging_MechUnitsActivationChange), new object[] { sender, e });
+					return;
+				}
 				ActiveMode[] activeModeList = _dclJogging.GetMechUnitsActivationModeList();
 				if ( activeModeList != null )
 				{

@@ -110,6 +110,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 					if (disposing)
 					{
 						_solidBrush.Dispose();
+						_imageAttribute.Dispose();
 						if (_gxOffScreen != null)
 						{
 							_gxOffScreen.Dispose();
@@ -201,9 +202,9 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 			{
 				_pressed = false;
 				base.OnMouseUp(e);
-				// No Refresh here: the released image is drawn on the next paint that reaches this
-				// control.
 				_dirty = true;
+				// Refresh repaints at once, so the released image shows as soon as the button is let go.
+				this.Refresh();
 			}
 			catch (Exception generalException)
 			{

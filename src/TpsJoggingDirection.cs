@@ -115,6 +115,10 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 							// disposed here.
 							_solidBrush.Dispose();
 						}
+						if( _imageAttribute != null )
+						{
+							_imageAttribute.Dispose();
+						}
 						_dclJogging = null;
 					}
 					base.Dispose( disposing );

@@ -310,6 +310,11 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 				if (!_activeMechUnit.Activated)
 				{	
 					MechUnitActivated= false;
+					// Polling goes on at the slower rate, so a reactivation is seen.
+					if(_bPollPosActivated)
+					{
+						ChangeTimer(_errorPolltime);
+					}
 					Invalidate();
 					return;
 				}
@@ -381,8 +386,16 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 			{
 				ExceptionHelp.TraceHandledSystemExceptions(this, "TimerTick", Ex);
 			}
-			catch (GeneralException)
+			catch (GeneralException Ex)
 			{
+				// The panel shows the position error and polling goes on at the slower rate.
+				PositionError = true;
+				if(_bPollPosActivated)
+				{
+					ChangeTimer(_errorPolltime);
+				}
+				Invalidate();
+				ExceptionHelp.TraceHandledSystemExceptions(this, "TimerTick", Ex);
 			}
 			catch(Exception Ex)
 			{
@@ -547,11 +560,11 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 							
 							if(_positionFormat.AngleUnitProp == TpsJoggingPositionFormat.AngleUnit.Degrees)
 							{
-								Values[i] = f1 + "@" + ((cumDeg % 360).ToString(f2));
+								Values[i] = f1 + "@" + ((_jointValues[i] % 360).ToString(f2));
 							}
 							else
 							{
-								Values[i] = f1 + "@" + (((cumDeg % 360) * 3.141592653589793 / 180.0).ToString(f2));
+								Values[i] = f1 + "@" + (((_jointValues[i] % 360) * 3.141592653589793 / 180.0).ToString(f2));
 							}
 						}
 					}

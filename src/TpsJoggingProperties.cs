@@ -571,9 +571,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         }
 
         _listViewState.Invalidate();
-        // The tool change is reported to listeners as ActivationStatus, not as a tool-specific
-        // reason.
-        OnTpsJoggingPropertiesUpDate(JoggingPropertiesUpDateReason.ActivationStatus);
+        OnTpsJoggingPropertiesUpDate(JoggingPropertiesUpDateReason.Tool);
         _tpsCtrlJogging.SetTpsJoggingPosition(true);
       }
       catch (GeneralException exc)
@@ -677,10 +675,10 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 
       try
       {
-        isLocalClient = true;
+        isLocalClient = false;
         // Changing the increment row requests motion mastership before the row is updated. The
-        // finally block releases it again. isLocalClient is set before the request, so the release
-        // in finally also runs if RequestMaster throws.
+        // finally block releases it again. isLocalClient is set only after the request, so no
+        // release runs if RequestMaster throws.
         _dclController.RequestMaster(MastershipResource.Motion);
         isLocalClient = true;
         _listViewState.Items[8].Text = IncrementTextString(incrementModeType) + pointPointPoint;

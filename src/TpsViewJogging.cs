@@ -406,6 +406,13 @@ namespace DRAVEVIO.Robotics.Tps.Controls
     {
       try
       {
+        // Controller events arrive off the UI thread, so the work is marshalled to the UI thread
+        // before controls are touched.
+        if (InvokeRequired)
+        {
+          Invoke(new System.EventHandler(this.MechUnitsActivationChanged), new object[] { sender, e });
+          return;
+        }
         // This is a short-lived MechUnit for the current active unit, separate from _mechUnit, and
         // it is disposed when the check ends.
         using (MechUnit mechUnit = new Dcl.Motion.MechUnit(_dclJogging.ActiveMechUnit))
@@ -597,6 +604,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
               // Handlers are removed before each object is disposed, so no event reaches a
               // half-disposed view.
               _dclJogging.ActiveMechUnitChanged -= ActiveMechUnitChanged;
+              _dclJogging.JogError -= _dclJogging_JogError;
               _dclJogging.Dispose();
               _dclJogging = null;
             }

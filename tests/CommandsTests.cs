@@ -166,6 +166,30 @@ namespace DRAVEVIO.Robotics.Tps.Controls.Tests
                 host.Sim.SetUnitActivated("STN1", true);
                 Assert.Equal("STN1 Activated ", Row(list, 1));
                 Assert.Equal("Deactivate", command.Text);
+
+                // The controller raises the change on its own thread: the view and the list take it on theirs.
+                System.IO.StringWriter errors = new System.IO.StringWriter();
+                System.IO.TextWriter stderr = System.Console.Error;
+                bool checkThreads = Control.CheckForIllegalCrossThreadCalls;
+                Control.CheckForIllegalCrossThreadCalls = true;
+                System.Console.SetError(errors);
+                try
+                {
+                    Thread controllerThread = new Thread(() => host.Sim.SetUnitActivated("STN1", false));
+                    controllerThread.Start();
+                    while (controllerThread.IsAlive)
+                    {
+                        Application.DoEvents();
+                    }
+                }
+                finally
+                {
+                    Control.CheckForIllegalCrossThreadCalls = checkThreads;
+                    System.Console.SetError(stderr);
+                }
+                Assert.Equal("STN1 Deactivated ", Row(list, 1));
+                Assert.Equal("Activate", command.Text);
+                Assert.DoesNotContain("TpsJoggingPosition.Activate", errors.ToString());
             }
         }
 
