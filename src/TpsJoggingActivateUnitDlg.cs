@@ -284,6 +284,11 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 							this._dclCfg.Dispose();
 							this._dclCfg = null;
 						}
+						if ( this._imageList != null )
+						{
+							this._imageList.Dispose();
+							this._imageList = null;
+						}
 
 						base.Dispose(disposing);
 					}
@@ -440,8 +445,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 			try
 			{
 				int i=_listView.SelectedIndex;
-				// SelectedIndex can be -1, which passes this test and then fails on Items[i].
-				if(_listView.Items.Count>i)
+				if(i>=0 && _listView.Items.Count>i)
 				{
 					// Jogging mastership must be held to change activation; the finally always
 					// releases it once taken, even if the write throws.

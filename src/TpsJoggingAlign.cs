@@ -355,6 +355,9 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 			bool DoReleaseMaster = false;
 			try
 			{
+				// Until this press changes them, the release restores the mode and frame as they are.
+				this._storedMotionMode = this._dclJogging.ActiveMotionMode;
+				this._restoreCoordSys = false;
 				// request Master
 				try
 				{

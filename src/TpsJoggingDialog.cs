@@ -559,7 +559,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                         }
 
                         this._cmdBarDataItem.MenuItems.Add(this._miChangeValue);
-                        // Unlike the uas handlers, this attach has no matching removal first.
+                        this._miChangeValue.Click -= new EventHandler(this.On_miChangeValueClick);
                         this._miChangeValue.Click +=new EventHandler(this.On_miChangeValueClick);
 
                         if (this.showMsg)
@@ -603,16 +603,20 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                     else
                     {
                         this._cmdBarDataItem.MenuItems.Add(this._miChangeValue);
+                        this._miChangeValue.Click -= new EventHandler(this.On_miChangeValueClick);
                         this._miChangeValue.Click +=new EventHandler(this.On_miChangeValueClick);
                     }
-                    // These command handlers are attached with += only.
+                    // Each command handler is removed before it is attached, so it runs once a click.
+                    this._miChangeDeclaration.Click -= new EventHandler(this.On__miChangeDeclarationClick);
                     this._miChangeDeclaration.Click +=new EventHandler(this.On__miChangeDeclarationClick);
                     this._cmdBarDataItem.MenuItems.Add(this._miChangeDeclaration);
 
+                    this._miCopy.Click -= new EventHandler(this.On_miCopyClick);
                     this._miCopy.Click += new EventHandler(this.On_miCopyClick);
                     this._cmdBarDataItem.MenuItems.Add(this._miCopy);
 
                     
+                    this._miDelete.Click -= new EventHandler(this.On_miDeleteClick);
                     this._miDelete.Click += new EventHandler(this.On_miDeleteClick);
                     _cmdBarDataItem.MenuItems.Add(this._miDelete);
 
@@ -620,6 +624,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                     {
                         this._cmdBarDataItem.MenuItems.Add(this._miSpace);
 
+                        this._miDefine.Click -= new EventHandler(this.On_miDefineClick);
                         this._miDefine.Click +=new EventHandler(this.On_miDefineClick);
                         this._cmdBarDataItem.MenuItems.Add(this._miDefine);
                     }
@@ -934,6 +939,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                 if (currentValue == string.Empty)
                 {
                     this._listView.SelectedIndex = 0;
+                    this.ListView_Click(null, null);
                     // This runs the same activation path as the action command, including
                     // mastership handling.
                     this.ActionItem_Click(sender, e);
@@ -1238,7 +1244,16 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 				{
                     // Copy keeps the source, the new data object and the name pad in fields,
                     // because the pad's Closing and Closed handlers finish the work later. On a
-                    // controller error all three are disposed and cleared.
+                    // controller error all three are disposed and cleared. A previous copy's source
+                    // and new data are released before they are replaced.
+                    if (this.sourceData != null)
+                    {
+                        this.sourceData.Dispose();
+                    }
+                    if (this.newRapidData != null)
+                    {
+                        this.newRapidData.Dispose();
+                    }
                     this.sourceData = new RapidData(info);
                     TextPos fileBegin = TextPos.Empty;
                     TextPos fileEnd = TextPos.Empty;
@@ -1254,7 +1269,10 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                     {
                         this.newRapidData = new RapidArrayData(this.sourceData.RapidDataInfo.DataType, sourceData.ParentUrl, this.sourceData.RapidDataInfo.Dimensions, fileBegin);
                     }
-                    this.newRapidData = new RapidData(this.sourceData.RapidDataInfo.DataType, sourceData.ParentUrl, string.Empty, fileBegin);
+                    else
+                    {
+                        this.newRapidData = new RapidData(this.sourceData.RapidDataInfo.DataType, sourceData.ParentUrl, string.Empty, fileBegin);
+                    }
                     // The pad proposes the new data object's default name as the starting text.
                     this.aPad = new AlphaPad();
                     this.aPad.Text = string.Format(this._tpsRM.GetString("WIEVRDA_TXT_COPYAPADCAPT"), sourceData.Name);
@@ -1592,6 +1610,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         /// </summary>
         private void _createCopyInstance()
         {
+            bool shown = false;
             try
             {
                 // The copy takes over the source's parent, local, shared and symbol-type settings
@@ -1615,6 +1634,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                 ctrlRdWrite = new TpsCtrlRapidDataWrite(newRapidData, value, RapidData.ValueType.Value);
                 ctrlRdWrite.Closed += new EventHandler(this._onRdWRiteClosed);
                 ctrlRdWrite.ShowMe(this);
+                shown = true;
             }
             catch (GeneralException exc)
             {
@@ -1628,8 +1648,8 @@ namespace DRAVEVIO.Robotics.Tps.Controls
             }
             finally
             {
-                // This runs in every case once the write dialog has been shown.
-                if (this.ctrlRdWrite != null)
+                // A write dialog that was not shown is released here; a shown one when it closes.
+                if (this.ctrlRdWrite != null && !shown)
                 {
                     this.ctrlRdWrite.Dispose();
                     this.ctrlRdWrite = null;
@@ -1664,6 +1684,8 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                         }
                     }
                 }
+                ((TpsCtrlRapidDataWrite)sender).Dispose();
+                this.ctrlRdWrite = null;
             }
             catch (Exception exc)
             {

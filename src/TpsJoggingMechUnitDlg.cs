@@ -236,12 +236,16 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         {
             try
             {
-                // This releases the list view and drops the controller references.
+                // This releases the list view and its image list and drops the controller references.
                 if (!IsDisposed) {
                     if (disposing) {
                         if ( _listView != null ) {
                             _listView.Dispose();
                             _listView = null;
+                        }
+                        if ( _imageList != null ) {
+                            _imageList.Dispose();
+                            _imageList = null;
                         }
                         _dclJogging = null;
                         _dclController = null;

@@ -252,6 +252,11 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                     // The mode is applied on the controller as soon as an item is pressed, not
                     // when OK is pressed.
                     _updateMotionMode(_currentMotionMode);
+                    // A refused change leaves the controller's mode, and the items show it again.
+                    if (_currentMotionMode != _dclJogging.ActiveMotionMode)
+                    {
+                        SelectCurrentModeButton(_dclJogging.ActiveMotionMode);
+                    }
                 }
             } 
             catch (Exception exc) 
@@ -395,9 +400,11 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         {
             try 
             {
-                // The mode at open is restored before closing. This call requests mastership even
-                // when the mode never changed.
-                _updateMotionMode(_originalMotionMode);
+                // The mode at open is restored before closing, only when it was changed.
+                if (_originalMotionMode != _dclJogging.ActiveMotionMode)
+                {
+                    _updateMotionMode(_originalMotionMode);
+                }
                 base.CancelItem_Click(sender, e);
             }
             catch (Exception exc) 

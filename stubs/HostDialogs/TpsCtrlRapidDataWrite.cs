@@ -8,7 +8,7 @@ using DRAVEVIO.Robotics.Dcl.Simulation;
 namespace DRAVEVIO.Robotics.Tps.Windows.Forms
 {
     /// <summary>
-    /// ShowMe writes the text at once (the caller disposes this right after ShowMe): new data is
+    /// ShowMe writes the text at once (the caller disposes this when Closed is raised): new data is
     /// created under the data's Name, ParentUrl, Local, Shared and SymbolType. Closed is raised
     /// before ShowMe returns, with DialogResult OK, or Cancel when the controller refused.
     /// </summary>
