@@ -141,7 +141,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 		/// Left empty on purpose: OnPaint covers the whole client area from the offscreen bitmap,
 		/// so erasing the background first would only cause flicker.
 		/// </summary>
-		protected override void OnPaintBackground(PaintEventArgs paintg)
+		protected override void OnPaintBackground(PaintEventArgs e)
 		{
 		}
 

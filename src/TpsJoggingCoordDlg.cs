@@ -39,11 +39,11 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 		#region Constructors
 
 
-		internal TpsJoggingCoordDlg(DRAVEVIO.Robotics.Dcl.Jogging dlcJogging)
+		internal TpsJoggingCoordDlg(DRAVEVIO.Robotics.Dcl.Jogging dclJogging)
 		{
 			try
 			{
-				this._dclJogging = dlcJogging;
+				this._dclJogging = dclJogging;
 		        InitializeComponent();
 
 				// The active system is read after InitializeComponent, because the items below are

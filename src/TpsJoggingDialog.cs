@@ -215,7 +215,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                         this._removeLocalItemAndArrays(allRdInfo, out rdInfoLocal);
                         if (readActive)
                         {
-                            // With a ToolUnit payload mode the active payload is read. In simple
+                            // In the Active payload mode the active payload is read. In the Locally
                             // mode the total payload is read, and only when the active mechanical
                             // unit is a robot. In every other case _currentValue keeps its
                             // previous text.
@@ -239,7 +239,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                         break;
                 }
                 this.LabelItem.Text = this._currentValue;
-                bool isExtIsChecked;
+                bool currentValueFound;
                 // Layout is suspended while items are cleared and re-added, and resumed after
                 // sorting.
                 this._listView.SuspendLayout();
@@ -247,7 +247,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 
                 if (rdInfoLocal != null)
                 {
-                    isExtIsChecked = false;
+                    currentValueFound = false;
                     foreach (RapidDataInfo info in rdInfoLocal)
                     {
                         lwi = new ListViewItem(info.Name);
@@ -257,7 +257,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                         //changing code to reflect CurrentValue
                         if (this._currentValue == info.Name)
                         {
-                            isExtIsChecked = true;
+                            currentValueFound = true;
                             lwi.Selected = true;
                             selectedItem = lwi;
                             this._listView.Items.Add(lwi);
@@ -273,7 +273,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                     // When no listed item matches the active value, the last added item becomes
                     // the current choice. This happens before Sort, so it is the last item in
                     // controller order, not in display order.
-                    if (!isExtIsChecked)
+                    if (!currentValueFound)
                     {
 
                         this._listView.Items[this._listView.Items.Count - 1].Selected = true;
@@ -849,7 +849,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 				else
 				{
 
-                    string errCode = string.Empty;
+                    string message = string.Empty;
                     string caption = this._tpsRM.GetString("VIEWJOG_TXT_INVSELCAPTION");
 					
 					
@@ -858,15 +858,15 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 					// the result.
 					if (info.DataType.ToString() == "wobjdata")
 					{
-						errCode = this._tpsRM.GetString("VIEWJOG_TXT_INVWOBJSEL");
+						message = this._tpsRM.GetString("VIEWJOG_TXT_INVWOBJSEL");
 					}
 					else
 					{
-                        errCode = string.Format(this._tpsRM.GetString("VIEWJGN_TXT_INVALIDSEL"), value, component);
-                        errCode = errCode.Replace(@"\",string.Empty);
+                        message = string.Format(this._tpsRM.GetString("VIEWJGN_TXT_INVALIDSEL"), value, component);
+                        message = message.Replace(@"\",string.Empty);
 					}
 
-					GTPUMessageBox.Show(this, null, errCode, caption, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxButtons.OK);
+					GTPUMessageBox.Show(this, null, message, caption, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxButtons.OK);
 				}
 			}
 			catch(GeneralException e)
@@ -1145,11 +1145,11 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 
                 if (info.Name != null)
 				{
-                    TpsCtrlRapidDataEditValue _dec = new TpsCtrlRapidDataEditValue();
+                    TpsCtrlRapidDataEditValue valueDlg = new TpsCtrlRapidDataEditValue();
                     
-                    _dec.Init(info);
-                    _dec.Closed += new EventHandler(DialogClosed);
-                    _dec.ShowMe(this);
+                    valueDlg.Init(info);
+                    valueDlg.Closed += new EventHandler(DialogClosed);
+                    valueDlg.ShowMe(this);
                 }
 			}
 			catch(Exception exc)
@@ -1169,9 +1169,9 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                 if (info.Name != null)
 				{
                     // The delete dialog closes through Delete_Close, which reloads only on OK.
-                    TpsCtrlRapidDataDelete _dec = new TpsCtrlRapidDataDelete(info);
-                    _dec.Closed += new EventHandler(this.Delete_Close);
-                    _dec.ShowMe(this);
+                    TpsCtrlRapidDataDelete deleteDlg = new TpsCtrlRapidDataDelete(info);
+                    deleteDlg.Closed += new EventHandler(this.Delete_Close);
+                    deleteDlg.ShowMe(this);
                 }
 			}
 			catch(Exception exc)

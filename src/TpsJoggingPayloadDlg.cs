@@ -22,21 +22,21 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                 // The active payload mode decides whether the dialog gets any content.
                 ModalPayloadActive _payloadMode = dclJogging.ModalPayloadMode;
 
-                // Global_2 allows payload selection for any active unit, with its own instruction
-                // text.
+                // The Active payload mode allows payload selection for any active unit, with its own
+                // caption.
                 if (_payloadMode == ModalPayloadActive.Active) 
                 {
-                    string title1 = _tpsRM.GetString("VIEWJOG_TXT_PAYLHEAD1");
-                    string title2 = "";
-                    string instruction = _tpsRM.GetString("VIEWJOG_TXT_PROPPL");
-                    Init(dclJogging, dclController, TpsJoggingDialog.TpsJoggingDialogType.PayLoadDialog, title1, title2, instruction);
+                    string columnTitle = _tpsRM.GetString("VIEWJOG_TXT_PAYLHEAD1");
+                    string description = "";
+                    string caption = _tpsRM.GetString("VIEWJOG_TXT_PROPPL");
+                    Init(dclJogging, dclController, TpsJoggingDialog.TpsJoggingDialogType.PayLoadDialog, columnTitle, description, caption);
                 }
                 else if (dclJogging.ActiveMechUnit.Type == MechanicalUnitType.Robot && _payloadMode == ModalPayloadActive.Locally) 
                 {
-                    string title1 = _tpsRM.GetString("VIEWJOG_TXT_PAYLHEAD1");
-                    string title2 = "";
-                    string instruction = _tpsRM.GetString("VIEWJOG_TXT_PROPPL1");
-                    Init(dclJogging, dclController, TpsJoggingDialog.TpsJoggingDialogType.PayLoadDialog, title1, title2, instruction);
+                    string columnTitle = _tpsRM.GetString("VIEWJOG_TXT_PAYLHEAD1");
+                    string description = "";
+                    string caption = _tpsRM.GetString("VIEWJOG_TXT_PROPPL1");
+                    Init(dclJogging, dclController, TpsJoggingDialog.TpsJoggingDialogType.PayLoadDialog, columnTitle, description, caption);
                 }
                 // This name is used by automated tests and must stay stable.
                 Name = "JogPayload";

@@ -306,7 +306,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 		{
 			try
 			{
-				bool update = false;
+				bool calibrated = false;
 				if (!_activeMechUnit.Activated)
 				{	
 					MechUnitActivated= false;
@@ -325,7 +325,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 					_currentMotionMode == Dcl.Motion.MotionModeType.Reorient || 
 					_currentMotionMode == Dcl.Motion.MotionModeType.Tool )
 				{
-					update = _dclJogging.GetPosition(out _rTarget, _positionFormat.CoordinateSystemProp);
+					calibrated = _dclJogging.GetPosition(out _rTarget, _positionFormat.CoordinateSystemProp);
 					// Cartesian and arm-angle reads never use the revolution-counter display, so
 					// the flag is cleared here for every mode that reads a RobTarget.
 					_bShowPosNoRevCounters = false;
@@ -335,13 +335,13 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 					int retVal = _activeMechUnit.GetJointValues (_jointValues, _jointStates);
 					// Only this exact return code marks the joints as calibrated; any other value
 					// leaves MechUnitCalibrated false and the panel shows them that way.
-					update = (retVal == 294912);
+					calibrated = (retVal == 294912);
 					// A second specific return code switches the panel to the
 					// no-revolution-counter display. It is checked independently of the calibrated
 					// code.
 					_bShowPosNoRevCounters = (retVal == 299010);
 				}
-				MechUnitCalibrated = update;
+				MechUnitCalibrated = calibrated;
 				PositionError = false;
 				_updatePosition = true;
 				

@@ -282,7 +282,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
       {
         _font10 = TpsFont.Font10;
         _font12 = TpsFont.Font12b;
-        _font18 = TpsFont.Font16b;
+        _font16 = TpsFont.Font16b;
         _group.Font = _font10;
       }
       catch (System.Exception exc)
@@ -671,16 +671,16 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 
     public void UpdateIncrementListViewItem(IncrementalModeType incrementModeType)
     {
-      bool isLocalClient = false;
+      bool masterIsSet = false;
 
       try
       {
-        isLocalClient = false;
+        masterIsSet = false;
         // Changing the increment row requests motion mastership before the row is updated. The
-        // finally block releases it again. isLocalClient is set only after the request, so no
+        // finally block releases it again. masterIsSet is set only after the request, so no
         // release runs if RequestMaster throws.
         _dclController.RequestMaster(MastershipResource.Motion);
-        isLocalClient = true;
+        masterIsSet = true;
         _listViewState.Items[8].Text = IncrementTextString(incrementModeType) + pointPointPoint;
         _listViewState.Invalidate();
         OnTpsJoggingPropertiesUpDate(JoggingPropertiesUpDateReason.IncrementalMode);
@@ -703,7 +703,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
       finally
       {
         // Release master
-        if (isLocalClient)
+        if (masterIsSet)
         {
           _dclController.ReleaseMaster(MastershipResource.Motion);
         }
@@ -773,26 +773,26 @@ namespace DRAVEVIO.Robotics.Tps.Controls
     /// </summary>
     private string JoystickTextString(bool[] joystickAxislocked)
     {
-      int j;
+      int lockMask;
       try
       {
-        j = 0;
+        lockMask = 0;
         if (joystickAxislocked[0] == true)
         {
-          j += 1; // add 1 for locked X-axis
+          lockMask += 1; // add 1 for locked X-axis
         }
 
         if (joystickAxislocked[1] == true)
         {
-          j += 2; // add 2 for locked Y-axis
+          lockMask += 2; // add 2 for locked Y-axis
         }
 
         if (joystickAxislocked[2] == true)
         {
-          j += 4; // add 4 for locked Z-axis
+          lockMask += 4; // add 4 for locked Z-axis
         }
 
-        switch (j)
+        switch (lockMask)
         {
           case 0:
             // Besides returning the text, each case records the decoded lock so the lock dialog
@@ -1364,7 +1364,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
       }
     }
 
-    private void OnActivateTafCloseButton(object sender, EventArgs trm)
+    private void OnActivateTafCloseButton(object sender, EventArgs e)
     {
       try
       {
@@ -1465,7 +1465,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
     private Panel _pnlListState;
     private DRAVEVIO.Robotics.Dcl.Jogging _dclJogging;
     private Controller _dclController;
-    private Font _font18;
+    private Font _font16;
     private Font _font12;
     private Font _font10;
     private TpsJoggingMechUnitDlg _tpsJoggingMechUnitDlg;

@@ -24,12 +24,12 @@ namespace DRAVEVIO.Robotics.Tps.Controls
             {
                 TpsResourceManager resourceManager = new TpsResourceManager();
                 String tableTitle = resourceManager.GetString("VIEWJOG_TXT_TOOLHEAD1");
-                // The object name starts out empty and is filled in later by the dialog.
-                String objName = "";
-                String objProperties = resourceManager.GetString("VIEWJOG_TXT_PROPTOOL");
+                // The description above the list stays empty.
+                String description = "";
+                String caption = resourceManager.GetString("VIEWJOG_TXT_PROPTOOL");
                 // The dialog type decides which kind of object the shared dialog lists.
                 Init(dclJogging, dclController,
-                    TpsJoggingDialogType.ToolDialog, tableTitle, objName, objProperties);
+                    TpsJoggingDialogType.ToolDialog, tableTitle, description, caption);
                 this.Name = "JogTol";
             }
             catch (Exception _ex)

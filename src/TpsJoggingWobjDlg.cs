@@ -20,12 +20,12 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                 TpsResourceManager resourceManager = new TpsResourceManager();
                 String tableTitle = resourceManager.GetString("VIEWJOG_TXT_WOBJHEAD1");
                 // Starts empty, in the same way as the tool dialog.
-                String objName = "";
-                String objProperties = resourceManager.GetString("VIEWJOG_TXT_PROPWOBJ");
+                String description = "";
+                String caption = resourceManager.GetString("VIEWJOG_TXT_PROPWOBJ");
                 // Uses the shared dialog setup with the work-object type and its own resource
                 // texts.
                 Init(dclJogging, dclController,
-                    TpsJoggingDialogType.WorkObjectDialog, tableTitle, objName, objProperties);
+                    TpsJoggingDialogType.WorkObjectDialog, tableTitle, description, caption);
                 // Set after Init, so this name takes the place of any name Init assigned.
                 this.Name = "JogWob";
             }

@@ -63,7 +63,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 
     private MechUnit _mechUnit;
 
-    private static int linearModeCount;
+    private static int uncalibratedWarningCount;
 
     private TpsJoggingMotionModeDlg _tpsJoggingMotionModeDlg;
 
@@ -173,9 +173,9 @@ namespace DRAVEVIO.Robotics.Tps.Controls
               MessageBoxIcon.Exclamation, MessageBoxButtons.OK);
           return;
         }
-        // linearModeCount is static, so the uncalibrated warning appears once per process, not
+        // uncalibratedWarningCount is static, so the uncalibrated warning appears once per process, not
         // once per view instance.
-        if (_mechUnit.Status == MechUnitStatus.Uncalibrated && linearModeCount == 0)
+        if (_mechUnit.Status == MechUnitStatus.Uncalibrated && uncalibratedWarningCount == 0)
         {
           if (Controller.IsSoftSafety)
           {
@@ -192,7 +192,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                MessageBoxIcon.Warning, MessageBoxButtons.OK);
           }
           // The count is raised as soon as the warning is shown, whatever the user later answers.
-          linearModeCount++;
+          uncalibratedWarningCount++;
         }
       }
       catch (DRAVEVIO.Robotics.GeneralException eX)

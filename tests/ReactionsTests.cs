@@ -201,7 +201,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls.Tests
         /// <summary>The view warns of an uncalibrated unit once per process (static count): let it warn again.</summary>
         private static void ResetUncalibratedWarning()
         {
-            typeof(TpsViewJogging).GetField("linearModeCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+            typeof(TpsViewJogging).GetField("uncalibratedWarningCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
         }
 
         private static void Uncalibrated(SimController sim, bool softSafety, MotionModeType mode)
