@@ -76,7 +76,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 				LabelDescription.Text = "";
 				LabelItemType.Text = _tpsRM.GetString("VIEWJOG_TXT_ABSACCSTATUS");
 				LabelAction.Text = _tpsRM.GetString("VIEWJOG_TXT_ABSACCACTION");
-				Icon= (System.Drawing.Image)_tpsRM.GetImage("tpu-Jogging32.png");
+				Icon= _tpsRM.GetImage("tpu-Jogging32.png");
 			}
 			catch(Exception exc)
 			{

@@ -322,9 +322,9 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 
 				this._imageList=new ImageList();
 				this._imageList.ImageSize = new Size(32,32);
-				this._imageList.Images.Add((Image)_tpsRM.GetImage("TpsQuickSetMechUnitRobot.png"));
-				this._imageList.Images.Add((Image)_tpsRM.GetImage("TpsQuickSetMechUnitExternalSingle.png"));
-				this._imageList.Images.Add((Image)_tpsRM.GetImage("TpsQuickSetMechUnitExternalMulti.png"));
+				this._imageList.Images.Add(_tpsRM.GetImage("TpsQuickSetMechUnitRobot.png"));
+				this._imageList.Images.Add(_tpsRM.GetImage("TpsQuickSetMechUnitExternalSingle.png"));
+				this._imageList.Images.Add(_tpsRM.GetImage("TpsQuickSetMechUnitExternalMulti.png"));
 
 				_listView = new ListView();
 				_listView.Location=new Point(2,-1);
@@ -362,7 +362,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 				LabelItemType.Text = _tpsRM.GetString("VIEWJOG_TXT_CSEL");
 				LabelAction.Text = _tpsRM.GetString("VIEWJOG_TXT_DEACTINFO");
 				
-				Icon= (Image)_tpsRM.GetImage("tpu-Jogging32.png");
+				Icon= _tpsRM.GetImage("tpu-Jogging32.png");
 			}
 			catch(Exception exc)
 			{

@@ -744,7 +744,6 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                         }
                     }
                 }
-                clearedList = new RapidDataInfo[_tempArrayList.Count];
                 clearedList = (RapidDataInfo[])_tempArrayList.ToArray(typeof(RapidDataInfo));
             }
             catch (System.Exception exc)
@@ -757,13 +756,10 @@ namespace DRAVEVIO.Robotics.Tps.Controls
         //==============================================================
         private Module GetModule(RapidDataInfo info)
         {
-            Module module = null;
-
             // The module object is built from the task and module names held in the data info.
             TaskInfo task = new TaskInfo(info.TaskName);
             ModuleInfo modInfo = new ModuleInfo(info.ModuleName, task);
-            module = new Module(modInfo);
-            return module;
+            return new Module(modInfo);
         }
 
         //==============================================================

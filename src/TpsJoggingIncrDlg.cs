@@ -242,7 +242,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                 TpsJoggingPropertyBrowserItem jpItem;
                 for (int i = 0; i < this._jpBrowser.TpsJoggingPropertyBrowserItems.Count; i++)
                 {
-                    jpItem = (TpsJoggingPropertyBrowserItem)this._jpBrowser.TpsJoggingPropertyBrowserItems[i];
+                    jpItem = this._jpBrowser.TpsJoggingPropertyBrowserItems[i];
 
                     jpItem.Selected = false;
                     jpItem.Pressed = false;
@@ -265,7 +265,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                 TpsJoggingPropertyBrowserItem jpItem;
                 for (int i = 0; i < this._jpBrowser.TpsJoggingPropertyBrowserItems.Count; i++)
                 {
-                    jpItem = (TpsJoggingPropertyBrowserItem)this._jpBrowser.TpsJoggingPropertyBrowserItems[i];
+                    jpItem = this._jpBrowser.TpsJoggingPropertyBrowserItems[i];
                     if (!jpItem.Equals(sender))
                     {
                         jpItem.Enabled = true;

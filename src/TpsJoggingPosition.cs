@@ -462,7 +462,6 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 				{
 					_btnPositionFormat.Visible = _showPositionFormatBtn;
 				}
-				bool useMetre = false;
 				if( _currentMotionMode == Dcl.Motion.MotionModeType.Linear || 
 					_currentMotionMode == Dcl.Motion.MotionModeType.Reorient )
 				{
@@ -943,24 +942,24 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 				double sqrt;
 				Rot_matrix r = quaternion_to_rot_matrix(q);
 
-				sqrt = (double)Math.Sqrt(r.a[0,0]*r.a[0,0] + r.a[1,0]*r.a[1,0]);
-				y = (double)Math.Atan2(-r.a[2,0], sqrt);
+				sqrt = Math.Sqrt(r.a[0,0]*r.a[0,0] + r.a[1,0]*r.a[1,0]);
+				y = Math.Atan2(-r.a[2,0], sqrt);
 				// Near y = +90 or -90 degrees (within 0.0001 rad), z and x cannot be separated, so
 				// z is fixed at 0 and the whole rotation is put into x.
 				if(Math.Abs(y - 90 * Math.PI / 180) <= epsilon )
 				{
 					z = 0;
-					x = (double)Math.Atan2(r.a[0,1], r.a[1,1]);
+					x = Math.Atan2(r.a[0,1], r.a[1,1]);
 				}
 				else if(Math.Abs(y + 90 * Math.PI / 180) <= epsilon )
 				{
 					z = 0;
-					x = -(double)Math.Atan2(r.a[0,1], r.a[1,1]);
+					x = -Math.Atan2(r.a[0,1], r.a[1,1]);
 				}
 				else
 				{
-					z = (double)Math.Atan2(r.a[1,0], r.a[0,0]);
-					x = (double)Math.Atan2(r.a[2,1], r.a[2,2]);
+					z = Math.Atan2(r.a[1,0], r.a[0,0]);
+					x = Math.Atan2(r.a[2,1], r.a[2,2]);
 				}
 
 				x = x * 180 / Math.PI; //Allt i grader

@@ -268,8 +268,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 		{
             try
             {
-                CoordinateSystemType coordinateSystem = _format.CoordinateSystemProp;
-                switch (coordinateSystem)
+                switch (_format.CoordinateSystemProp)
                 {
                     case CoordinateSystemType.World:
                         // SelectedItem is set from the same resource string that was added as an
@@ -289,8 +288,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                 }
                 _cbCoord.Invalidate();
 
-                TpsJoggingPositionFormat.Orientation ort = _format.OrientationProp;
-                switch (ort)
+                switch (_format.OrientationProp)
                 {
                     case TpsJoggingPositionFormat.Orientation.Quaternions:
                         _cbOrientation.SelectedItem = _tpsRM.GetString("VIEWJOG_TXT_QUAT");
@@ -303,8 +301,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                 }
                 _cbOrientation.Invalidate();
 
-                TpsJoggingPositionFormat.Angles angles = _format.AnglesProp;
-                switch (angles)
+                switch (_format.AnglesProp)
                 {
                     // The angle box lists only one item, so Revolutions has no entry here and
                     // leaves no selection.
@@ -315,8 +312,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                 }
                 _cbAngle.Invalidate();
 
-                TpsJoggingPositionFormat.AngleUnit angleUnit = _format.AngleUnitProp;
-                switch (angleUnit)
+                switch (_format.AngleUnitProp)
                 {
                     case TpsJoggingPositionFormat.AngleUnit.Degrees:
                         _cbUnit.SelectedItem = _tpsRM.GetString("VIEWRCO_FORMAT_DEGREES");

@@ -175,8 +175,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 			    // The jogging object supplies the active unit. The status of the unit active when
 			    // the panel is drawn picks between the two not-calibrated messages.
 			    _dclJogging = DRAVEVIO.Robotics.Dcl.Jogging.CreateDclJogging();
-				DRAVEVIO.Robotics.Dcl.Motion.MechUnitInfo mechUnit = _dclJogging.ActiveMechUnit;
-				_mechUnit = new DRAVEVIO.Robotics.Dcl.Motion.MechUnit( mechUnit );
+				_mechUnit = new DRAVEVIO.Robotics.Dcl.Motion.MechUnit( _dclJogging.ActiveMechUnit );
 
                 this._solidBrush = new SolidBrush(Color.Black);
                 InitDrawing();

@@ -96,8 +96,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 
         _dclJogging.ActiveMechUnitChanged += ActiveMechUnitChanged;
         _dclJogging.JogError += _dclJogging_JogError;
-        MechUnitInfo mechInfo = _dclJogging.ActiveMechUnit;
-        _mechUnit = new MechUnit(mechInfo);
+        _mechUnit = new MechUnit(_dclJogging.ActiveMechUnit);
       }
       catch (DRAVEVIO.Robotics.GeneralException eX)
       {
