@@ -497,7 +497,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 							{
 								// Euler angles come back in degrees and are converted here only
 								// for display. For example, 90 degrees shows as 1.57080.
-								Values[3+i] = FormatNumber((euler[i] * 3.141592653589793 / 180.0), "0.00000");
+								Values[3+i] = FormatNumber((euler[i] * Math.PI / 180.0), "0.00000");
 							}
 							AddColToMatrix(0, TpsJoggingStructures.EulerMode());
 							AddColToMatrix(1, Values);
@@ -524,7 +524,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 					}
 					else
 					{
-						Values[0] = FormatNumber((eAxisVal * 3.141592653589793 / 180.0), "0.0000");
+						Values[0] = FormatNumber((eAxisVal * Math.PI / 180.0), "0.0000");
 					}
 					// The arm angle is a single row always labelled in degrees or radians,
 					// independent of the joint states array.
@@ -563,7 +563,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 							}
 							else
 							{
-								Values[i] = f1 + "@" + (((_jointValues[i] % 360) * 3.141592653589793 / 180.0).ToString(f2));
+								Values[i] = f1 + "@" + (((_jointValues[i] % 360) * Math.PI / 180.0).ToString(f2));
 							}
 						}
 					}
@@ -585,7 +585,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 									// joints keep their raw value with one decimal.
 									if(_jointStates[i] == JointState.DEGREES)
 									{
-										Values[i] = FormatNumber((_jointValues[i] * 3.141592653589793 / 180.0), "0.00000");
+										Values[i] = FormatNumber((_jointValues[i] * Math.PI / 180.0), "0.00000");
 									}
 									else
 									{
@@ -787,7 +787,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 				// Polling stops while the dialog is open and is restarted only by
 				// FormatDlg_Closed.
 				_bPollPosActivated = false;
-				ChangeTimer(-1);
+				ChangeTimer(System.Threading.Timeout.Infinite);
 			}
 			catch (Exception Ex)
 			{
@@ -908,7 +908,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 			try
 			{
 				_bPollPosActivated = false;
-				ChangeTimer(-1);
+				ChangeTimer(System.Threading.Timeout.Infinite);
 			}
 			catch (Exception Ex)
 			{
@@ -917,8 +917,8 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 		}
 
 		/// <summary>
-		/// Always arms a single shot: -1 stops the timer, any other value fires once after that
-		/// many ms. Does nothing after InSystemFailure has disposed and nulled the timer.
+		/// Always arms a single shot: Timeout.Infinite stops the timer, any other value fires once
+		/// after that many ms. Does nothing after InSystemFailure has disposed and nulled the timer.
 		/// </summary>
 		private void ChangeTimer(int timeout)
 		{
