@@ -18,7 +18,7 @@ using MenuItem = DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem;
 
 namespace DRAVEVIO.Robotics.Tps.Controls.Tests
 {
-    /// <summary>The view's commands: Align, Go To, Activate units and lead-through (jobs 17-20).</summary>
+    /// <summary>The view's commands: Align, Go To, Activate units and lead-through.</summary>
     public class CommandsTests
     {
         private const string ActivateLeadThrough = "Activate lead-through";

@@ -10,7 +10,7 @@ using MenuItem = DRAVEVIO.Robotics.Tps.Windows.Forms.MenuItem;
 
 namespace DRAVEVIO.Robotics.Tps.Controls.Tests
 {
-    /// <summary>Job 11: the data commands of the tool, work object and payload dialogs, through the host dialogs.</summary>
+    /// <summary>The data commands of the tool, work object and payload dialogs, through the host dialogs.</summary>
     public class DataCommandTests
     {
         private const string Module = "RAPID/T_ROB1/MainModule/";

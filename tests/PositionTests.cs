@@ -14,7 +14,7 @@ using ComboBox = DRAVEVIO.Robotics.Tps.Windows.Forms.ComboBox;
 
 namespace DRAVEVIO.Robotics.Tps.Controls.Tests
 {
-    /// <summary>Jobs 14-16: the position panel, the position format dialog and the joystick directions.</summary>
+    /// <summary>The position panel, the position format dialog and the joystick directions.</summary>
     public class PositionTests
     {
         [Fact]
@@ -86,7 +86,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls.Tests
                 Control panel = Panel(host);
                 WaitFor(() => Row(panel, 3) == "q1: 0.50000");
 
-                // The orientation box, and the angle-unit box (named "PosShowIn" in the first commit).
+                // The orientation box, and the angle-unit box (its control name says "PosShowIn").
                 TpsJoggingPositionFormatDlg dialog = OpenFormatDialog(host, panel);
                 JogHost.Find<ComboBox>(dialog, "JogPosFormatOriForCbox").SelectedIndex = 1;
                 JogHost.Find<ComboBox>(dialog, "JogPosFormatPosShowInCbox").SelectedIndex = 1;

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace DRAVEVIO.Robotics.Tps.Controls.Tests
 {
-    /// <summary>Jobs 2, 3 and 21-23: the view's reactions to the controller's state.</summary>
+    /// <summary>The view's reactions to the controller's state.</summary>
     public class ReactionsTests
     {
         private const int ToolRow = 4;
